@@ -1,0 +1,4 @@
+public class HillrideDebugMode  {
+    public static bool isDebug = false;
+    public static bool showFps = false;
+}
