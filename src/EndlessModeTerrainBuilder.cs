@@ -858,13 +858,13 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 			if(posXPoint >= posX){
 				index1 = i;
 				rightPosXPoint = posXPoint;
-				index2 = i+1;
+				index2 = (i > 0) ? i-1 : i+1;
 				break;
 			}
 		}
 
 		Vector2 direction = terrainPart.terrainInfo.surfacepoints[index2].point - terrainPart.terrainInfo.surfacepoints[index1].point;
-		float factor = (rightPosXPoint - posX) / direction.x;
+		float factor = (posX - rightPosXPoint) / direction.x;
 
 		float hillHeight = terrainPart.terrainInfo.surfacepoints[index1].point.y + (direction.y * factor);
 		return hillHeight;

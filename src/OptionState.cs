@@ -20,6 +20,7 @@ public class OptionState : MonoBehaviour
 		
 		if( withLoca == true)
 		{
+			UpdateLanguage();
 		}
 	}
 	

@@ -4,7 +4,7 @@ public class Pausemenu : MonoBehaviour
 {
 	public UIButtonTween	pausemenuButtonTween;
 	public float timeAfterPause = 1;
-	private PerformanceTimer pauseTimer = new PerformanceTimer();
+	private Timer pauseTimer = new Timer();
 	public HUD_Tabmenu tabMenu;
 	public HUD_TabCloser exitmenuTabCloser;
 	public HUD_TabCloser restartmenuTabCloser;
