@@ -14,8 +14,6 @@ namespace UnityEngine {
 		public int layer;
 		public bool isStatic;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) {
 			this.name = name;
 			ownTransform = new Transform();
@@ -24,7 +22,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get { return ownTransform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return activeFlag; } }
 		public bool activeInHierarchy { get { return activeFlag && (ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy); } }
 
@@ -110,8 +107,6 @@ namespace UnityEngine {
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		//---------------------------------------------------------------------------------------------
 

@@ -301,7 +301,7 @@ namespace UnityEngine {
 
 		/// <summary>Active, not destroyed and not part of a prefab: such objects get messages and are found.</summary>
 		internal static bool Live(GameObject go) {
-			for (Transform t = go.transform; t != null; t = t.parent) {
+			for (Transform t = go.transform; (object)t != null; t = t.parent) {
 				GameObject node = t.gameObject;
 				if (node.destroyed || !node.activeFlag || node.prefab)
 					return false;
@@ -426,18 +426,16 @@ namespace UnityEngine {
 				if (script != null && script.awoken && !script.destroyed)
 					Call(script, "OnDestroy");
 			}
+			if (go != null)
+				go.transform.SetParentRaw(null);
+			else
+				component.go.components.Remove(component);
 			foreach (Component c in parts) {
 				c.destroyed = true;
 				if (c is MonoBehaviour)
 					((MonoBehaviour)c).StopAllCoroutines();
 			}
-			if (go != null) {
-				go.transform.SetParentRaw(null);
-				nodes.ForEach(n => n.destroyed = true);
-			} else
-				component.go.components.Remove(component);
-			if (selected == go && go != null)
-				selected = null;
+			nodes.ForEach(n => n.destroyed = true);
 		}
 
 		#endregion

@@ -63,17 +63,11 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 
-		public Animation animation { get { return go.animation; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Collider collider { get { return go.collider; } }
-		public Renderer renderer { get { return go.renderer; } }
 
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component {
 			return go.GetComponentsInChildren<T>(includeInactive);
 		}
@@ -81,7 +75,6 @@ namespace UnityEngine {
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 			go.SendMessage(methodName, value, options);
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, null, options); }
 	}
 
 	/// <summary>A component that can be switched on and off; scripts get OnEnable/OnDisable on a change.</summary>
@@ -123,15 +116,7 @@ namespace UnityEngine {
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			Coroutine coroutine = StartCoroutine(routine);
-			coroutine.methodName = methodName;
-			return coroutine;
-		}
-
-		public void StopCoroutine(string methodName) {
-			foreach (Coroutine c in coroutines)
-				if (c.methodName == methodName)
-					c.done = true;
+			return StartCoroutine(routine);
 		}
 
 		public void StopAllCoroutines() {
@@ -153,7 +138,6 @@ namespace UnityEngine {
 	/// <summary>A running coroutine: a stack of nested enumerators and what it waits for.</summary>
 	public sealed class Coroutine : YieldInstruction {
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal string methodName;
 		internal bool done;
 		internal int waitFrame;
 		internal double waitTime;

@@ -78,13 +78,6 @@ namespace UnityEngine {
 		public int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
 		public void SetTriangles(int[] triangles, int submesh) { subMeshes[submesh] = (int[])triangles.Clone(); }
 
-		public void Clear() {
-			vertexArray = new Vector3[0];
-			normalArray = new Vector3[0];
-			uvArray = new Vector2[0];
-			subMeshes = new List<int[]> { new int[0] };
-		}
-
 		public void RecalculateBounds() {
 			bounds = new Bounds(vertexArray.Length > 0 ? vertexArray[0] : Vector3.zero, Vector3.zero);
 			foreach (Vector3 v in vertexArray)

@@ -25,8 +25,7 @@ namespace UnityEngine {
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { set { localRotation = Quaternion.Euler(value); } }
 
 		/// <summary>The world scale, as the product of the scales up the hierarchy (rotations aside).</summary>
 		public Vector3 lossyScale {
