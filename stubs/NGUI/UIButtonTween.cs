@@ -3,7 +3,7 @@ using UnityEngine;
 using AnimationOrTween;
 
 /// <summary>Plays the UITweeners of tweenTarget (its own object when null; with includeChildren those of its children too).
-/// Forward shows the target first; reverse plays them back and hides the target once they have all ended.</summary>
+/// Forward shows the target first; reverse plays them back and hides the target once they have all ended (its children keep their own state).</summary>
 public class UIButtonTween : MonoBehaviour {
 	public GameObject tweenTarget;
 	public bool includeChildren = false;
@@ -16,11 +16,11 @@ public class UIButtonTween : MonoBehaviour {
 		if (playDirection == Direction.Reverse) forward = !forward;
 		if (!go.activeSelf) {
 			if (!forward) return;   // already hidden
-			go.SetActiveRecursively(true);
+			Activate(go.transform);
 		}
 		tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
 		if (tweens.Length == 0) {
-			if (!forward) go.SetActiveRecursively(false);
+			if (!forward) go.SetActive(false);
 			return;
 		}
 		foreach (UITweener tw in tweens) {
@@ -29,12 +29,21 @@ public class UIButtonTween : MonoBehaviour {
 		}
 	}
 
+	/// <summary>Shows the object; its children come on with it only when none of them is on already (a page the menu chose stays the only one).</summary>
+	static void Activate(Transform t) {
+		t.gameObject.SetActive(true);
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).gameObject.activeSelf) return;
+		for (int i = 0; i < t.childCount; i++)
+			Activate(t.GetChild(i));
+	}
+
 	void OnTweenFinished(UITweener finished) {
 		if (tweens == null) return;
 		foreach (UITweener tw in tweens) {
 			if (tw != null && (tw.enabled || tw.direction != Direction.Reverse)) return;
 		}
 		tweens = null;
-		(tweenTarget != null ? tweenTarget : gameObject).SetActiveRecursively(false);
+		(tweenTarget != null ? tweenTarget : gameObject).SetActive(false);
 	}
 }
