@@ -16,14 +16,18 @@ public class MenuStateTests : IDisposable {
 		HillrideHandler.playerName = "sunny";
 	}
 
-	public void Dispose() { File.Delete(prefs); }
+	public void Dispose() {
+		File.Delete(prefs);
+		HillrideHandler.playerName = "sunny";
+	}
 
-	/// <summary>Quits (the savegame is written) and starts the game again from the same prefs file.</summary>
+	/// <summary>Quits (the savegame is written) and starts the game again from the same prefs file, on a German device.</summary>
 	void Restart() {
 		if (Host.playerPrefsPath != null)
 			Application.Quit();
 		Host.Reset();
 		HillrideHandler.playerName = "sunny";
+		Host.systemLanguage = SystemLanguage.German;
 		Host.playerPrefsPath = prefs;
 		Start();
 	}
@@ -37,7 +41,7 @@ public class MenuStateTests : IDisposable {
 		story.scenarioStates[0].score = 1234;
 		Get<AchievmentState>().achievments[3].done = true;
 		GameCenterStart.Instance.ReportHighScore(1234);
-		Click("Options (Button)|Music (Button)|Language (Button)|0 German (Button)");
+		Click("Options (Button)|Music (Button)|Language (Button)|1 English (Button)");
 
 		Restart();
 		story = Get<StoryState>();
@@ -47,7 +51,7 @@ public class MenuStateTests : IDisposable {
 		Assert.Equal(1234, GameCenterStart.Instance.Scores["sunny"]);
 		Assert.False(Get<OptionState>().options.music);
 		Assert.True(Source("MainMenu").mute);
-		Assert.Equal("Spieler", Label("PlayerNameTitle (Label)").text);
+		Assert.Equal("Player", Label("PlayerNameTitle (Label)").text);
 	}
 
 	[Fact]
@@ -101,7 +105,7 @@ public class MenuStateTests : IDisposable {
 		Get<MusicCollection>().PlayJingle(MusicCollection.MusicType.EndScreen);
 		Host.Run(1);
 		Assert.True(Source("EndScreen").isPlaying);
-		Assert.False(Source("MainMenu").isPlaying);
+		Assert.Null(Source("MainMenu"));
 
 		Host.Run(4);
 		Assert.Null(Source("EndScreen"));
@@ -111,12 +115,12 @@ public class MenuStateTests : IDisposable {
 	[Fact]
 	public void ASoundEffectPlaysItsClipUnlessMuted() {
 		Start();
-		SoundsCollection.PlaySoundFxStatic(SoundsCollection.SoundType.Coin);
-		Assert.True(Source("Coin").isPlaying);
-		Assert.Null(Source("Canister"));
+		SoundsCollection.PlaySoundFxStatic(SoundsCollection.SoundType.Canister);
+		Assert.True(Source("Canister").isPlaying);
+		Assert.Null(Source("Coin"));
 
 		Get<SoundsCollection>().SetOption(false);
-		SoundsCollection.PlaySoundFxStatic(SoundsCollection.SoundType.Canister);
-		Assert.Null(Source("Canister"));
+		SoundsCollection.PlaySoundFxStatic(SoundsCollection.SoundType.Coin);
+		Assert.Null(Source("Coin"));
 	}
 }

@@ -1,14 +1,17 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The main menu's jobs, each through the Mainmenu scene as the example builds it.</summary>
 [Collection("Engine")]
-public class MenuTests {
+public class MenuTests : System.IDisposable {
 	public MenuTests() {
 		Host.Reset();
+		HillrideHandler.playerName = "sunny";
+	}
+
+	public void Dispose() {
 		HillrideHandler.playerName = "sunny";
 		HillrideDebugMode.isDebug = false;
 	}
@@ -214,6 +217,7 @@ public class MenuTests {
 	[Fact]
 	public void MainmenuMusicPlaysAndANewMusicFadesItOut() {
 		Start();
+		Host.Run(1);
 		AudioSource menu = Source("MainMenu");
 		Assert.True(menu.isPlaying && menu.volume > 0);
 

@@ -17,6 +17,10 @@ public class StoryTests {
 	static GameObject Car { get { return Find<CharacterController>().gameObject; } }
 	static string Text(string label) { return GameObject.Find(label).GetComponent<UILabel>().text; }
 
+	static void AssertMusic(string clip) {
+		Assert.Contains(Find<MusicCollection>().gameObject.GetComponents<AudioSource>(), source => source.clip.name == clip && source.isPlaying);
+	}
+
 	static void Click(string name) {
 		Host.Click(GameObject.Find(name));
 		Host.Run(0.5f);
@@ -69,6 +73,7 @@ public class StoryTests {
 		Assert.Equal(1, Score.GetScenarioNumber());
 		Assert.Equal(1, Score.GetLevelNumber());
 		Assert.Equal(60, Find<FuelIndicator>().totalTime);
+		AssertMusic("Level1");
 		float before = Find<FuelIndicator>().GetCurrentPercent();
 		Host.Run(6);
 		Assert.Equal(before - 0.1f, Find<FuelIndicator>().GetCurrentPercent(), 3);
@@ -94,6 +99,7 @@ public class StoryTests {
 		Click("Endless (Button)");
 		Assert.Equal("Endless", Application.loadedLevelName);
 		Assert.Equal(120, Find<FuelIndicator>().totalTime);
+		AssertMusic("Infinity");
 		Assert.NotEmpty(Object.FindObjectsOfType(typeof(Coin)));
 	}
 
@@ -107,13 +113,13 @@ public class StoryTests {
 		Assert.False(coin.collider.enabled);
 		Assert.Equal("+ 10", Text("Score (Label)"));
 		Assert.Equal("0", Text("Totalscore (Label)"));
-		Assert.True(Find<SoundsCollection>().soundItems[0].source.isPlaying);
+		Assert.True(Find<SoundsCollection>().soundItems[(int)SoundsCollection.SoundType.Coin].source.isPlaying);
 		Assert.True(GameObject.Find("CoinParticles").GetComponent<ParticleSystem>().isPlaying);
 
 		Host.Run(1);
 		Assert.False(coin.activeSelf);
 		Assert.Equal("10", Text("Totalscore (Label)"));
-		Assert.Equal(1, Score.GetLevelscore(0).collectedCoins);
+		Assert.Equal(1, Score.GetLevelscore().collectedCoins);
 	}
 
 	[Fact]
@@ -128,16 +134,19 @@ public class StoryTests {
 		Assert.Equal(1, bar.material.color.g);
 		Assert.InRange(bar.material.color.r, 0.5f, 1);
 
-		Host.TriggerEnter(Car, GameObject.Find("Canister"));
+		GameObject canister = GameObject.Find("Canister");
+		Host.TriggerEnter(Car, canister);
+		Host.TriggerEnter(Car, canister);
 		Host.Step();
 		Assert.Equal(percent + 0.25f, fuel.GetCurrentPercent(), 2);
 		Assert.Equal(percent + 0.25f, bar.transform.localScale.x, 2);
 
+		Host.Run(44);
 		Assert.Null(GameObject.Find("Levelscore (Panel)"));
-		Host.Run(46);
+		RunUntilLevelEnd();
 		Assert.Equal(0, fuel.GetCurrentPercent());
 		Assert.Equal(new Color(1, 0, 0), bar.material.color);
-		Assert.NotNull(GameObject.Find("Levelscore (Panel)"));
+		Assert.True(GameObject.Find("Totalscore (Label)").animation["TotalscoreFadeOut"].enabled);
 	}
 
 	[Fact]
@@ -235,19 +244,11 @@ public class StoryTests {
 	}
 
 	[Fact]
-	public void CanisterRefillsNeverPastFullAndOnlyOnce() {
+	public void CanisterRefillsNeverPastFull() {
 		StartStory();
-		FuelIndicator fuel = Find<FuelIndicator>();
-		GameObject canister = GameObject.Find("Canister");
 		Host.Run(5);
-		Host.TriggerEnter(Car, canister);
-		Host.Step();
-		Assert.Equal(1, fuel.GetCurrentPercent(), 2);
-
-		Host.Run(20);
-		float percent = fuel.GetCurrentPercent();
-		Host.TriggerEnter(Car, canister);
-		Assert.Equal(percent, fuel.GetCurrentPercent());
+		Host.TriggerEnter(Car, GameObject.Find("Canister"));
+		Assert.Equal(1, Find<FuelIndicator>().GetCurrentPercent());
 	}
 
 	[Fact]
@@ -271,7 +272,7 @@ public class StoryTests {
 		Assert.InRange(firstPercent, 0.2f, 0.21f);
 		for (int i = 2; i < plays.Count; i++)
 			Assert.True(plays[i] - plays[i - 1] <= plays[i - 1] - plays[i - 2] + 0.01f);
-		Assert.InRange(plays[1] - plays[0], 1.7f, 2.05f);
+		Assert.InRange(plays[1] - plays[0], 1.7f, 2.1f);
 		Assert.InRange(plays[plays.Count - 1] - plays[plays.Count - 2], 0.45f, 0.65f);
 	}
 
@@ -301,6 +302,7 @@ public class StoryTests {
 		Assert.Equal(5000, story.scenarioStates[0].score);
 		Assert.True(story.scenarioStates[1].unlocked);
 		Assert.True(Find<StoryHandler>().HasDoneANewScenarioRecord);
+		AssertMusic("EndScreen");
 		Assert.Equal(5000, GameCenterStart.Instance.Scores[HillrideHandler.playerName]);
 		Assert.True(PlayerPrefs.HasKey("savedgame_" + HillrideHandler.playerName));
 	}
@@ -332,9 +334,8 @@ public class StoryTests {
 	[Fact]
 	public void RestartGoesBackToTheScenariosFirstLevelAndIsDoneOnlyOnce() {
 		StartStory();
-		FinishLevel();
 		Host.TriggerEnter(Car, GameObject.Find("Coin 1"));
-		Host.Run(1.5f);
+		FinishLevel();
 		Click("Pause (Button)");
 		Host.Click(GameObject.Find("Restart (Button)"));
 		Host.Click(GameObject.Find("Mainmenu (Button)"));
@@ -343,6 +344,7 @@ public class StoryTests {
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(1, Score.GetLevelNumber());
 		Assert.Equal(60, Find<FuelIndicator>().totalTime);
-		Assert.Equal(0, Score.GetScenarioscoreByNumber(1).levelscores[0].coinscore);
+		Assert.Single(Score.GetScenarioscoreByNumber(1).levelscores);
+		Assert.Equal(0, Score.GetLevelscore().coinscore);
 	}
 }

@@ -219,13 +219,13 @@ public class TerrainTests {
 		OutOfFieldCamera camera = new GameObject("Camera").AddComponent<OutOfFieldCamera>();
 		camera.characterObject = character;
 		camera.deltaPosition = new Vector3(0, 2, -10);
-		camera.deltaLookAt = new Vector3(0, 2, 0);
+		camera.deltaLookAt = new Vector3(10, 2, 0);
 		Host.Step();
 		character.transform.position = new Vector3(30, 5, 0);
 		Host.Step();
 
 		Near(new Vector3(30, 7, -10), camera.transform.position);
-		Near(Vector3.forward, camera.transform.rotation * Vector3.forward);
+		Near(new Vector3(1, 0, 1).normalized, camera.transform.rotation * Vector3.forward);		// towards character + deltaLookAt
 	}
 
 	[Theory]
@@ -238,6 +238,7 @@ public class TerrainTests {
 		MyManager.scenesTag = scenesTag;
 
 		handler.levelHandler.levelExporter.LoadRawLevel(handler.resourceManager.GetXMLFileDocumentByName("Level_1_1"));
+		MyManager.scenesTag = 0;
 
 		Assert.Equal(front, handler.levelHandler.Common.material.name);
 		Assert.Equal(back, handler.levelHandler.Common.background.material.name);
