@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 
 /// <summary>
@@ -23,9 +22,6 @@ public class GameCenterStart {
 	/// </summary>
 	public Dictionary<string, long> Scores = new Dictionary<string, long>();
 
-	// Scores are shown with their digits grouped in threes, as StoryState shows them: "12.345".
-	private static NumberFormatInfo scoreFormat = new NumberFormatInfo() { NumberGroupSeparator = "." };
-
 	#region Public Methods
 	//-------------------------------------------------------------------------
 	/// <summary>
@@ -47,7 +43,7 @@ public class GameCenterStart {
 		foreach (KeyValuePair<string, long> kp in Scores.OrderByDescending(score => score.Value)) {
 			ScoreItem item = new ScoreItem();
 			item.userName = kp.Key;
-			item.scoreText = kp.Value.ToString("#,0", scoreFormat);
+			item.scoreText = kp.Value.ToString("#,0", StoryState.scoreFormat);
 			items.Add(item);
 		}
 

@@ -26,7 +26,7 @@ public class StoryState : MonoBehaviour {
 	#endregion
 
 	// Scores are shown with their digits grouped in threes, as in German: "12.345".
-	private static NumberFormatInfo scoreFormat = new NumberFormatInfo() { NumberGroupSeparator = "." };
+	internal static NumberFormatInfo scoreFormat = new NumberFormatInfo() { NumberGroupSeparator = "." };
 
 	#region Public Methods
 	//-------------------------------------------------------------------------
