@@ -46,10 +46,13 @@ namespace UnityEngine {
 
 		/// <summary>All components of that type on active scene objects, as an array of that type.</summary>
 		public static Object[] FindObjectsOfType(Type type) {
-			List<Component> found = new List<Component>(Host.SceneComponents(type));
+			return ArrayOf(type, new List<Component>(Host.SceneComponents(type)));
+		}
+
+		/// <summary>The objects as an array of the given element type, so that callers can cast it (e.g. as Coin[]).</summary>
+		internal static Object[] ArrayOf(Type type, System.Collections.IList found) {
 			Array result = Array.CreateInstance(type, found.Count);
-			for (int i = 0; i < found.Count; i++)
-				result.SetValue(found[i], i);
+			found.CopyTo(result, 0);
 			return (Object[])result;
 		}
 	}

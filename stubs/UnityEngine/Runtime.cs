@@ -169,10 +169,7 @@ namespace UnityEngine {
 			foreach (Object asset in found)
 				while (!common.IsInstanceOfType(asset))
 					common = common.BaseType;
-			Array result = Array.CreateInstance(common, found.Count);
-			for (int i = 0; i < found.Count; i++)
-				result.SetValue(found[i], i);
-			return (Object[])result;
+			return Object.ArrayOf(common, found);
 		}
 	}
 
