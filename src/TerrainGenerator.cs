@@ -222,6 +222,9 @@ public class TerrainGenerator : MonoBehaviour {
 	/// and is lengthPercent long (percent of the kind's width); an interval of length 0 is a step.
 	/// </summary>
 	private float GetFraction(float t, float startPercent, float lengthPercent){
+		if(lengthPercent <= 0){
+			return t * 100 >= startPercent ? 1 : 0;
+		}
 		return Mathf.Clamp01((t * 100 - startPercent) / Mathf.Max(lengthPercent, 0.0001F));
 	}
 	#endregion

@@ -276,6 +276,25 @@ public class TerrainTests {
 		Assert.Equal(1, level.Background.meshSegments);
 	}
 
+	[Theory]
+	[InlineData(true, "rampPart", "")]
+	[InlineData(false, "firstPart", "<lengthOfFlatBeginning>100</lengthOfFlatBeginning>")]
+	public void ARiseOfLength0AtTheEndOfAPartIsReachedThere(bool ramp, string part, string flat) {
+		TerrainHandler handler = LevelScene();
+		LevelHandler level = handler.levelHandler;
+		level.levelExporter.LoadRawLevel(handler.resourceManager.GetXMLFileDocumentByName("Level_1_1"));
+		level.levelExporter.LoadGlobalLevel(Xml("<GlobalLevel><" + part + ">" + flat + "<lengthOfUpDirection>0</lengthOfUpDirection><upValue>9</upValue></" + part + "></GlobalLevel>"));
+
+		TotalTerrain terrain = handler.generator.GenerateTerrain();
+
+		LevelHandler.TerrainKindIntervals kinds = terrain.kindIntervals;
+		int first = ramp ? kinds.rampIndex : kinds.firstIndex, next = ramp ? kinds.totalCount : kinds.mainIndex;
+		Vector2 end = terrain.terrainParts[next - 1].terrainInfo.endPosition;
+		Assert.Equal(terrain.terrainParts[first].terrainInfo.startPosition.y + 9, end.y, 3);
+		if (!ramp)
+			Assert.Equal(end, terrain.terrainParts[next].terrainInfo.startPosition);
+	}
+
 	[Fact]
 	public void LevelExporterReadsNestedValuesInAnyCultureAndResetsTheOnesNotGiven() {
 		TerrainHandler handler = LevelScene();
