@@ -78,8 +78,9 @@ public static class Program {
 				Console.WriteLine("wait needs seconds, e.g. wait 2.5");
 			break;
 		case "touch":
+			Collider trigger;		// on the object or, as a coin's, on a child
 			if ((car = Car()) != null && (target = Find(argument)) != null)
-				Host.TriggerEnter(car, target);
+				Host.TriggerEnter(car, (trigger = Global.FindComponentInChilds<Collider>(target, true)) != null ? trigger.gameObject : target);
 			break;
 		case "leave":
 			if ((car = Car()) != null && (position = Position(argument)) != null) {

@@ -500,11 +500,12 @@ public static class Scenes {
 		return debug;
 	}
 
+	/// <summary>A placed coin, as the game's coin prefab: its child "Coin" at (0, 0, 0) carries the Coin, its trigger and the Coins layer.</summary>
 	static GameObject Coin(string name, GameObject parent) {
-		GameObject coin = name == null ? parent : Obj(name, parent);
-		coin.layer = LayerMask.NameToLayer("Coins");
-		coin.AddComponent<BoxCollider>().isTrigger = true;
-		coin.AddComponent<Coin>();
+		GameObject coin = name == null ? parent : Obj(name, parent), trigger = Obj("Coin", coin);
+		trigger.layer = LayerMask.NameToLayer("Coins");
+		trigger.AddComponent<BoxCollider>().isTrigger = true;
+		trigger.AddComponent<Coin>();
 		return coin;
 	}
 

@@ -106,10 +106,12 @@ public class StoryTests {
 	[Fact]
 	public void CoinIsCollectedOnceAndAddedWhenItsAnimationEnds() {
 		StartStory();
-		GameObject coin = GameObject.Find("Coin 1");
+		GameObject coin = Find<Coin>().gameObject;		// the trigger child of the placed "Coin 1"
+		Vector3 placed = coin.transform.position;
 		Host.TriggerEnter(Car, coin);
 		Host.TriggerEnter(Car, coin);
 		Host.Step();
+		Assert.InRange((coin.transform.position - placed).magnitude, 0.01f, 0.5f);		// flies off from where it stood
 		Assert.False(coin.collider.enabled);
 		Assert.Equal("+ 10", Text("Score (Label)"));
 		Assert.Equal("0", Text("Totalscore (Label)"));
@@ -173,7 +175,7 @@ public class StoryTests {
 	[Fact]
 	public void LevelEndShowsTheScoreItemsOneByOneThenTheNextLevelRuns() {
 		StartStory();
-		Host.TriggerEnter(Car, GameObject.Find("Coin 1"));
+		Host.TriggerEnter(Car, Find<Coin>().gameObject);
 		RunUntilLevelEnd();
 		Host.Run(2);
 		Assert.Equal("+ 10", Text("Coins (Score)"));
@@ -237,7 +239,7 @@ public class StoryTests {
 	public void OnAMobileTheCoinIsAddedAtOnce() {
 		StartStory();
 		Host.platform = RuntimePlatform.IPhonePlayer;
-		Host.TriggerEnter(Car, GameObject.Find("Coin 1"));
+		Host.TriggerEnter(Car, Find<Coin>().gameObject);
 		Host.Step();
 		Assert.Equal("10", Text("Totalscore (Label)"));
 		Assert.Null(GameObject.Find("Score (Label)"));
@@ -279,7 +281,7 @@ public class StoryTests {
 	[Fact]
 	public void AClickSkipsTheLevelScoreToItsEnd() {
 		StartStory();
-		Host.TriggerEnter(Car, GameObject.Find("Coin 1"));
+		Host.TriggerEnter(Car, Find<Coin>().gameObject);
 		RunUntilLevelEnd();
 		Host.Run(2);
 		Host.PressMouseButton(0);
@@ -334,7 +336,7 @@ public class StoryTests {
 	[Fact]
 	public void RestartGoesBackToTheScenariosFirstLevelAndIsDoneOnlyOnce() {
 		StartStory();
-		Host.TriggerEnter(Car, GameObject.Find("Coin 1"));
+		Host.TriggerEnter(Car, Find<Coin>().gameObject);
 		FinishLevel();
 		Click("Pause (Button)");
 		Host.Click(GameObject.Find("Restart (Button)"));
