@@ -234,7 +234,6 @@ public static class Scenes {
 
 		// the car with its bags
 		GameObject car = Obj("Car");
-		car.transform.position = new Vector3(5, 7.5f, 0);
 		car.layer = LayerMask.NameToLayer("Car");
 		car.AddComponent<BoxCollider>();
 		car.AddComponent<Rigidbody>();
@@ -249,6 +248,7 @@ public static class Scenes {
 			bag.layer = LayerMask.NameToLayer("Bags");
 			bag.AddComponent<BoxCollider>();
 		}
+		car.transform.position = new Vector3(5, 7.5f, 0);		// with its mesh and bags, which were made at the origin
 
 		// cameras and the out-of-field indicator
 		Camera camera3D = Add<Camera>("Camera3D");

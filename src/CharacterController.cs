@@ -69,6 +69,7 @@ public class CharacterController : MonoBehaviour{
 	private float highestHeight;						//the highest height reached in the current airborne phase
 	private float maxJumpHeight = 0;
 	private float maxTimeInAir = 0;
+	private int groundContacts = 0;						//the ground colliders touched (driving onto the next one touches it before leaving the last)
 	#endregion
 	
 	#region private methods
@@ -82,9 +83,13 @@ public class CharacterController : MonoBehaviour{
 	}
 	
 	/// <summary>
-	/// Raises the collision exit event. The car leaves the ground.
+	/// Raises the collision exit event. The car leaves the ground when it touches no other ground collider.
 	/// </summary>
 	private void OnCollisionExit(){
+		this.groundContacts = System.Math.Max(this.groundContacts - 1, 0);
+		if(this.groundContacts > 0){
+			return;
+		}
 		this.isInAir = true;
 		this.takeOffHeight = this.highestHeight = this.transform.position.y;
 		this.takeOffTime = Time.time;
@@ -94,6 +99,7 @@ public class CharacterController : MonoBehaviour{
 	/// Raises the collision enter event. The car lands: the airborne phase is measured.
 	/// </summary>
 	private void OnCollisionEnter(){
+		this.groundContacts ++;
 		if(!this.isInAir){
 			return;
 		}

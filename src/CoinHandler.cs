@@ -122,6 +122,11 @@ public class CoinHandler : MonoBehaviour {
     /// </summary>
     public void PrepareCoinsForNewLevel()
     {
+        // the coins collected before were deactivated and wouldn't be found
+        for (int i = 0; coins != null && i < coins.Length; i++)
+            if (coins[i] != null)
+                coins[i].gameObject.SetActiveRecursively(true);
+        animatingCoins.Clear();
         coins = FindObjectsOfType(typeof(Coin)) as Coin[];
 
         for (int i = 0; i < coins.Length; i++)

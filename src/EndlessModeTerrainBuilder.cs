@@ -129,6 +129,7 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 
 		}else{
 			Debug.LogWarning("TerrainHandler.ResetForNewLevel(): The Level with Name '" + xmlLevelName + "' doesn't exist in ResourceManager.");
+			return;
 		}
 
 
@@ -473,6 +474,8 @@ public class EndlessModeTerrainBuilder : MonoBehaviour {
 		finalCombineList[1].transform = this.transform.localToWorldMatrix;
 
 		GameObject objectCombinedGameobject = Global.CombineMeshes(finalCombineList, new Global.CombineMeshInfo(levelObjectSettings.decoMaterials , false, false, false), levelDecoRoot, "LevelDecoObjects");
+		Destroy(treesCombinedMesh);
+		Destroy(othersCombinedMesh);
 
 		// Move the whole decoGameobject to 'levelObjectSettings.levelDecoOffset'
 		levelDecoRoot.transform.localPosition = levelObjectSettings.levelDecoOffset;

@@ -70,6 +70,10 @@ public class FuelCanisterHandler : MonoBehaviour {
     /// </summary>
     public void PrepareCanisterForNewLevel()
     {
+        // the canisters collected before deactivated themselves and wouldn't be found
+        for (int i = 0; canister != null && i < canister.Length; i++)
+            if (canister[i] != null)
+                canister[i].gameObject.SetActiveRecursively(true);
         canister = FindObjectsOfType(typeof(FuelCanister)) as FuelCanister[];
 
         for (int i = 0; i < canister.Length; i++)

@@ -46,6 +46,7 @@ public class FuelIndicator : MonoBehaviour {
 	public void ResetForNewLevel(float totalTime) {
 		this.totalTime = totalTime;
 		this.currentTime = totalTime;
+		this.updateGraphics = true;
 		UpdateGraphics();
 		this.soundTimer = 0;
 	}
@@ -172,6 +173,8 @@ public class FuelIndicator : MonoBehaviour {
 		float currentPercent = this.GetCurrentPercent();
 		PercentColor upper = GetPercentColor(currentPercent, SearchDirection.higher);
 		PercentColor lower = GetPercentColor(currentPercent, SearchDirection.lower);
+		if (upper.onPercent == lower.onPercent)
+			return lower.color;
 
 		float percentageOverCategories = ((currentPercent - lower.onPercent) / (upper.onPercent - lower.onPercent) - 1) * (-1);
 		Color lerpedColor = Color.Lerp(upper.color, lower.color, Mathf.SmoothStep(0, 1, percentageOverCategories));
@@ -221,6 +224,8 @@ public class FuelIndicator : MonoBehaviour {
 			}
 		}
 
+		if (tmp < 0) // no entry lies beyond the percent: the outermost one in that direction
+			return GetPercentColor(direction == SearchDirection.lower ? 0 : 1, direction);
 		return this.graphicSettings.colors[tmp];
 	}
 	#endregion

@@ -57,7 +57,6 @@ public class HUD_Tabmenu : MonoBehaviour {
 		if(GetNumberOfActiveMenupoints() <= 0) {
 			nextActiveMenupoint = -1;
 			ActivateMenupoint(buttonObjects[index]);
-			return;
 			
 		} else {
 			
@@ -138,7 +137,8 @@ public class HUD_Tabmenu : MonoBehaviour {
 	public void DeactivateAllMenupoints() {
 		
 		for(int n = 0; n < buttonObjects.Length; n++) {
-			DeactivateMenupoint(buttonObjects[n], true);
+			if(buttonObjects[n] != null)
+				DeactivateMenupoint(buttonObjects[n], true);
 		}
 		
 	} // DeactivateAllMenupoints
@@ -233,10 +233,12 @@ public class HUD_Tabmenu : MonoBehaviour {
 	private int GetButtonIndexByTweenTarget(GameObject tweenObject) {
 		
 		for(int n = 0; n < buttonObjects.Length; n++) { // Loop trough all buttons
+			if(buttonObjects[n] == null) continue;
 			UIButtonTween[] buttonTweens = buttonObjects[n].GetComponents<UIButtonTween>();
 			for(int tweenIndex = 0; tweenIndex < buttonTweens.Length; tweenIndex++) { // Loop trough all buttontweens from that buttons
 				
-				if(buttonTweens[tweenIndex].tweenTarget == tweenObject) {
+				if(buttonTweens[tweenIndex].tweenTarget == tweenObject ||
+				   (buttonTweens[tweenIndex].includeChildren && tweenObject.transform.IsChildOf(buttonTweens[tweenIndex].tweenTarget.transform))) {
 					return GetButtonIndexByObject(buttonObjects[n]);
 				}
 			}
@@ -251,7 +253,7 @@ public class HUD_Tabmenu : MonoBehaviour {
 		
 		HUD_ButtonIndex hudButtonIndex = go.GetComponent<HUD_ButtonIndex>();
 		if(hudButtonIndex == null) {
-			return -1;
+			return System.Array.IndexOf(buttons, go);	// a configured object whose button is its child
 		}
 		
 		return hudButtonIndex.index;
@@ -340,6 +342,7 @@ public class HUD_Tabmenu : MonoBehaviour {
 		if(disableTweenTargetsOnStart) {
 			for(int n = 0; n < buttonObjects.Length; n++) { // Loop trough all buttons
 				
+				if(buttonObjects[n] == null) continue;
 				UIButtonTween[] UIButtonTweens = buttonObjects[n].GetComponents<UIButtonTween>();
 				
 				for(int tweenIndex = 0; tweenIndex < UIButtonTweens.Length; tweenIndex++) { // Loop trough all UIButton tweens

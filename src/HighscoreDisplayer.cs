@@ -57,16 +57,15 @@ public class HighscoreDisplayer : MonoBehaviour{
 		if(highscoreItem.assigner != null){
 			if(highscoreItem.assigner.scoreText != null){
 				highscoreItem.assigner.scoreText.font = this.itemFont;
+				highscoreItem.assigner.scoreText.text = text;
 			}
-			highscoreItem.assigner.scoreText.text = text;
 		}
 		if(highscoreItem.assigner != null){
 			highscoreItem.animation = Global.FindAnimationByClipNameInChilds(highscoreItem.rootGameObject, highscoreItem.assigner.flyInAniClipName, true);
 			if(highscoreItem.animation != null){
 				highscoreItem.animation.Play(highscoreItem.assigner.flyInAniClipName);
+				animationTime = highscoreItem.animation.GetClip(highscoreItem.assigner.flyInAniClipName).length;
 			}
-			
-			animationTime = highscoreItem.animation.GetClip(highscoreItem.assigner.flyInAniClipName).length;
 		}
 		
 		this.highscoreItems.Add(highscoreItem);

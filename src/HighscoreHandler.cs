@@ -164,7 +164,8 @@ public class HighscoreHandler : MonoBehaviour{
 			this.highscore.SetLevelscore(Highscore.ScoreKind.jumpHeight, highscoreAssigner.characterController.MaxJumpHeight);	//max jump height
 			this.highscore.SetLevelscore(Highscore.ScoreKind.timeInAir, highscoreAssigner.characterController.MaxTimeInAir);	//max time in air
 			
-			this.highscore.SetTimeLevelscore(highscoreAssigner.fuelIndicator.GetCurrentPercent());							//time
+			if(highscoreAssigner.fuelIndicator != null)
+				this.highscore.SetTimeLevelscore(highscoreAssigner.fuelIndicator.GetCurrentPercent());							//time
 		}
 	}
 	
@@ -188,7 +189,7 @@ public class HighscoreHandler : MonoBehaviour{
 		
 		float scenarioTotalscoreHighscore = this.highscore.GetTotalScenarioscore(scenarioscore);
 		float scenarioTotalscoreDoneScenario = scenarioState.score;
-		if(scenarioTotalscoreHighscore >= scenarioTotalscoreDoneScenario){
+		if(scenarioTotalscoreHighscore > scenarioTotalscoreDoneScenario){
 			StoryHandler storyHandler = (GameObject.FindObjectOfType(typeof(StoryHandler)) as StoryHandler);
 			
 			scenarioState.score = Mathf.RoundToInt(scenarioTotalscoreHighscore);

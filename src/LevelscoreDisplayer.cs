@@ -51,7 +51,8 @@ public class LevelscoreDisplayer : MonoBehaviour {
     public void ResetForNewLevel()
 	{
 		GetNecessaryVariables();
-		assigner.panelObject.SetActiveRecursively(false);
+		if( assigner != null )
+			assigner.panelObject.SetActiveRecursively(false);
 	}
 	
 	
@@ -260,6 +261,7 @@ public class LevelscoreDisplayer : MonoBehaviour {
 				if( sequenceTimer.GetTotalTime() >= times.afterAppend )
 				{
 					assigner.panelAniHandler.Stop();
+					assigner.panelAniHandler.Play( assigner.panelAniNames.fadeOut );
 					
 					GoToNextSequence();
 				}

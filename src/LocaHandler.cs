@@ -127,6 +127,8 @@ public class LocaHandler : MonoBehaviour {
             else
             {
                 string[] splittedLine = line.Split('\t');
+                if (splittedLine.Length <= currentLanguageIndex)
+                    continue; // a blank line or a row without the language's column
 
                 try
                 {
@@ -168,8 +170,8 @@ public class LocaHandler : MonoBehaviour {
 
         this.languageList = languageList.ToArray();
 
-        for (int i = 0; i < languageList.Count; i++)
-            if (languageList[i] == currentLanguage)
+        for (int i = 0; i < languages.Count; i++)
+            if (languages[i] == currentLanguage.ToString())
                 return (i + 1);
             
         return 1;

@@ -102,8 +102,9 @@ public class LvlObjSort : MonoBehaviour {
 		Triangle[] triangleArray = triangles.ToArray();
 		System.Array.Sort(triangleArray,
 		                  delegate(Triangle tri1, Triangle tri2) {
-			float dist = tri1.depth - tri2.depth;
-			if ((dist < 1.005f) && (dist > -1.005f))
+			// depths are compared in steps of 1.005, so that the order is transitive: near depths keep their order
+			int step1 = Mathf.FloorToInt(tri1.depth / 1.005f), step2 = Mathf.FloorToInt(tri2.depth / 1.005f);
+			if (step1 == step2)
 			{
 				return tri1.order.CompareTo(tri2.order);
 			}

@@ -198,7 +198,7 @@ public class LvlObjSplit : MonoBehaviour {
 				}
 				
 				Vector3 center = TransformVertex(meshObj.center, subWorkAround);
-				lvlObj.transform.position = center;
+				lvlObj.transform.position = obj.transform.position + center;
 				lvlObj.transform.localRotation = Quaternion.identity;
 				lvlObj.transform.localScale = Vector3.one;
 				

@@ -93,6 +93,7 @@ public class SavegameHandler : MonoBehaviour
 
 	public void DeleteSavegameInMemory()
 	{
+		SavedGameFile.Load("savedgame_" + HillrideHandler.playerName);
 		for (int i = 0; i < 4; i++)
 		{
 			string prefix = "scenario" + i + "-";
@@ -104,6 +105,7 @@ public class SavegameHandler : MonoBehaviour
 			
 			SavedGameFile.DeleteKey(prefix + "score");
 		}
+		SetStoryStateFromSavegame(GetSavegameFromMemory());
 	}
 
 	

@@ -113,6 +113,15 @@ public class MenuTests : System.IDisposable {
 	}
 
 	[Fact]
+	public void ALocaFileSkipsItsBlankLinesAndRowsWithoutTheLanguagesColumn() {
+		Start();
+		Get<LocaHandler>().locaFile = new TextAsset("Loca", "Key\tGerman\tEnglish\n\nShort\tKurz\nPlay\tSpielen\tPlay\n");
+		LocaHandler.SetLanguage(SystemLanguage.English);
+		Assert.Equal("<null>", LocaHandler.GetTextByKey("Short"));
+		Assert.Equal("Play", LocaHandler.GetTextByKey("Play"));
+	}
+
+	[Fact]
 	public void ANewPlayerNameIsRememberedAndLoadsThatPlayersSavegame() {
 		PlayerPrefs.SetString("savedgame_Anna", "scenario0-score : 700");
 		Start();
@@ -269,4 +278,42 @@ public class MenuTests : System.IDisposable {
 		Host.Step();
 		Assert.Equal(debug, Shown("Debug (Panel)"));
 	}
+
+	[Fact]
+	public void ATabmenuIgnoresAMissingButtonAndFindsTheButtonAndTweensInItsObjectsChildren() {
+		GameObject panel = new GameObject("Panel"), page = new GameObject("Page"), tab = new GameObject("Tab"), button = new GameObject("Tab (Button)");
+		panel.AddComponent<UITweener>().duration = 0.25f;
+		page.transform.parent = panel.transform;
+		page.AddComponent<UITweener>().duration = 0.5f;		// the longest tween sits on a child of the tween target
+		button.transform.parent = tab.transform;
+		button.AddComponent<UIButton>();
+		UIButtonTween tween = button.AddComponent<UIButtonTween>();
+		tween.tweenTarget = panel;
+		tween.includeChildren = true;
+		HUD_Tabmenu menu = new GameObject("Tabmenu").AddComponent<HUD_Tabmenu>();
+		menu.buttons = new[] { null, tab };
+		menu.activeButtonOnStart = 1;
+		menu.disableTweenTargetsOnStart = true;
+		SelectionReceiver receiver = new GameObject("Receiver").AddComponent<SelectionReceiver>();
+		menu.eventReceiver = receiver.gameObject;
+		menu.callOnNewSelection = "OnNewSelection";
+		Host.Run(1);
+		Assert.True(panel.activeSelf);
+
+		menu.DeactivateMenupoint(1);
+		Host.Run(1);
+		Assert.False(panel.activeSelf);
+		Assert.Empty(menu.GetSelectedIndices());
+
+		Host.Click(button);		// none is active: it opens at once and the receiver is told
+		Host.Run(1);
+		Assert.True(panel.activeSelf);
+		Assert.Equal(1, receiver.selections);
+	}
+}
+
+/// <summary>Counts the new selections a tabmenu tells.</summary>
+public class SelectionReceiver : MonoBehaviour {
+	public int selections;
+	void OnNewSelection() { selections++; }
 }

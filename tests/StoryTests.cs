@@ -51,6 +51,14 @@ public class StoryTests {
 		Host.Step();
 	}
 
+	// the car drives onto the next ground collider (touching it before leaving the last) and up a hill for that long
+	static void Drive(float height, float seconds) {
+		Host.CollisionEnter(Car);
+		Host.CollisionExit(Car);
+		Car.transform.position += new Vector3(0, height, 0);
+		Host.Run(seconds);
+	}
+
 	// the car takes off, flies that high for that long and lands where it was
 	static void Fly(float height, float seconds) {
 		Vector3 ground = Car.transform.position;
@@ -122,6 +130,22 @@ public class StoryTests {
 		Assert.False(coin.activeSelf);
 		Assert.Equal("10", Text("Totalscore (Label)"));
 		Assert.Equal(1, Score.GetLevelscore().collectedCoins);
+	}
+
+	[Fact]
+	public void ANewLevelsStartBringsBackTheCollectedCoinsAndCanisters() {
+		StartStory();
+		GameObject coin = Find<Coin>().gameObject, canister = GameObject.Find("Canister");
+		Host.TriggerEnter(Car, coin);
+		Host.TriggerEnter(Car, canister);
+		Host.Run(1);
+		Assert.False(coin.activeSelf || canister.activeSelf);
+
+		Find<CoinHandler>().PrepareCoinsForNewLevel();
+		Find<FuelCanisterHandler>().PrepareCanisterForNewLevel();
+		Assert.True(coin.activeSelf && coin.collider.enabled && canister.activeSelf);
+		Assert.Equal(3, Find<CoinHandler>().NumberOfCoins);
+		Assert.Equal(1, Find<FuelCanisterHandler>().NumberOfCanister);
 	}
 
 	[Fact]
@@ -220,9 +244,13 @@ public class StoryTests {
 		StartStory();
 		Host.Run(3);
 		Host.CollisionEnter(Car);
+		Drive(30, 5);
+		Drive(0, 0);
 		Fly(10, 1);
 		Fly(4, 2);
-		Find<CharacterController>().bags[0].SetActive(false);
+		GameObject bag = Find<CharacterController>().bags[0];
+		Assert.Equal(0, (bag.transform.position - Car.transform.position).magnitude, 3);		// on the car, as made
+		bag.SetActive(false);
 		RunUntilLevelEnd();
 		Host.Run(6.5f);
 		Assert.Equal("+ 10", Text("JumpHeight (Score)"));
@@ -243,6 +271,18 @@ public class StoryTests {
 		Host.Step();
 		Assert.Equal("10", Text("Totalscore (Label)"));
 		Assert.Null(GameObject.Find("Score (Label)"));
+	}
+
+	[Fact]
+	public void AFuelBarWhoseColorsAllStandAtFullTakesTheirColorAndFollowsTheTime() {
+		StartStory();
+		FuelIndicator fuel = Find<FuelIndicator>();
+		foreach (FuelIndicator.PercentColor color in fuel.graphicSettings.colors)
+			color.onPercent = 1;		// as the indicator's own table is
+		Host.Run(6);
+		MeshRenderer bar = GameObject.Find("FuelBar").GetComponent<MeshRenderer>();
+		Assert.Equal(fuel.GetCurrentPercent(), bar.transform.localScale.x, 3);
+		Assert.Equal(fuel.graphicSettings.colors[0].color, bar.material.color);
 	}
 
 	[Fact]
@@ -288,7 +328,7 @@ public class StoryTests {
 		Host.Step();
 		Assert.Equal("* 6", Text("Bags (Score)"));
 		Assert.Equal("60", Text("LevelscoreTotal (Label)"));
-		Host.Run(2.1f);
+		Host.Run(2.6f);		// the complete state 2 s, then the panel's fade-out
 		Assert.Equal(2, Score.GetLevelNumber());
 	}
 

@@ -43,6 +43,10 @@ public class TerrainToolTests {
 		LvlObjSort sort = go.AddComponent<LvlObjSort>();
 		go.GetComponent<MeshFilter>().sharedMesh = Triangles(new float[] { 0, 20 }, new float[] { 0, 0 }, new float[] { 1, 10 });
 		go.GetComponent<MeshRenderer>().sharedMaterials = Materials("Front", "Back");
+		GameObject chain = new GameObject("Chain");		// heights 2, 1, 0, each near the next: near ones keep their order, far ones go by depth
+		chain.AddComponent<LvlObjSort>();
+		chain.GetComponent<MeshFilter>().sharedMesh = Triangles(new float[] { 0, 1 }, new float[] { 0, 0 }, new float[] { 0, -1 });
+		chain.GetComponent<MeshRenderer>().sharedMaterials = Materials("Front");
 
 		Host.Step();
 
@@ -52,6 +56,7 @@ public class TerrainToolTests {
 		Assert.Equal(new[] { 6, 8, 7 }, mesh.GetTriangles(1));
 		Assert.Equal(new[] { 0, 2, 1 }, mesh.GetTriangles(2));
 		Assert.Equal(new[] { "Front", "Back", "Front" }, go.GetComponent<MeshRenderer>().sharedMaterials.Select(m => m.name.Split(' ')[0]));
+		Assert.Equal(new[] { 3, 5, 4, 6, 8, 7, 0, 2, 1 }, chain.GetComponent<MeshFilter>().sharedMesh.GetTriangles(0));
 	}
 
 	[Theory]
@@ -64,6 +69,7 @@ public class TerrainToolTests {
 		GameObject source = workAround == LvlObjSplit.WorkAround.Children ? new GameObject("Model") : go;
 		if (source != go)
 			source.transform.parent = go.transform;
+		go.transform.position = new Vector3(100, 0, 0);		// away from the origin, with its model
 		source.AddComponent<MeshFilter>().sharedMesh = Triangles(new float[] { 0, 0 }, new float[] { 0, 0 }, new float[] { 1, 0 });
 		MeshRenderer renderer = source.AddComponent<MeshRenderer>();
 		renderer.sharedMaterials = Materials("Rock", "Grass");
@@ -76,7 +82,7 @@ public class TerrainToolTests {
 		for (int i = 0; i < 3; i++) {
 			GameObject piece = container.GetChild(i).gameObject;
 			Assert.Equal("LvlObj" + (i + 1), piece.name);
-			Near(new Vector3(10 * i + 1, 0, -1), piece.transform.position);		// the piece's center, turned from the model's axes
+			Near(new Vector3(100 + 10 * i + 1, 0, -1), piece.transform.position);		// the piece's center, turned from the model's axes, where the model is
 			Assert.Equal(i < 2 ? "Rock" : "Grass", piece.GetComponent<MeshRenderer>().sharedMaterial.name);
 			Vector3[] vertices = piece.GetComponent<MeshFilter>().sharedMesh.vertices;
 			Assert.Equal(3, vertices.Length);

@@ -216,6 +216,7 @@ namespace UnityEngine {
 		/// <summary>Rounds halves to the even number, as Unity does.</summary>
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0, 1); }
 		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }

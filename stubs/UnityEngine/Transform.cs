@@ -69,6 +69,13 @@ namespace UnityEngine {
 		public int GetChildCount() { return children.Count; }
 		public Transform GetChild(int index) { return children[index]; }
 
+		/// <summary>True for the transform itself and its descendants.</summary>
+		public bool IsChildOf(Transform parent) {
+			for (Transform t = this; t != null; t = t.parentTransform)
+				if (t == parent) return true;
+			return false;
+		}
+
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		/// <summary>Turns the object so that its forward axis points at the target.</summary>
