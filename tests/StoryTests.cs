@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: the story flow from the main menu and the play in a level, through the scenes the example builds.</summary>
+/// <summary>The story flow from the main menu and the play in a level, through the scenes the example builds.</summary>
 [Collection("Engine")]
 public class StoryTests {
 	public StoryTests() {
@@ -261,7 +261,7 @@ public class StoryTests {
 	}
 
 	//---------------------------------------------------------------------------------------------
-	// the rules the jobs rest on
+	// the rules the story and the play rest on
 
 	[Fact]
 	public void OnAMobileTheCoinIsAddedAtOnce() {

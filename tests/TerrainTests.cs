@@ -67,7 +67,7 @@ public class TerrainTests {
 	}
 
 	//---------------------------------------------------------------------------------------------
-	// job 1
+	// story levels
 	[Fact]
 	public void AStoryLevelIsBuiltFromItsXml() {
 		TerrainHandler handler = Play(Story);
@@ -106,7 +106,7 @@ public class TerrainTests {
 	}
 
 	//---------------------------------------------------------------------------------------------
-	// job 2
+	// the endless level
 	[Fact]
 	public void TheEndlessLevelIsBuiltWithRandomTerrainDecoCoinsAndTrafficJams() {
 		TerrainHandler handler = Play(Endless);
@@ -181,7 +181,7 @@ public class TerrainTests {
 	}
 
 	//---------------------------------------------------------------------------------------------
-	// job 3
+	// the indices of the terrain parts
 	[Theory]
 	[InlineData(true, new[] { 0, 1, 3, 19, 22, 24 })]
 	[InlineData(false, new[] { 0, 0, 2, 18, 21, 23 })]
@@ -196,7 +196,7 @@ public class TerrainTests {
 	}
 
 	//---------------------------------------------------------------------------------------------
-	// job 4
+	// the resource manager
 	[Fact]
 	public void ResourceManagerFindsByNameAndGivesNullForAnUnknownName() {
 		ResourceManager resources = LevelScene().resourceManager;
@@ -212,7 +212,7 @@ public class TerrainTests {
 	}
 
 	//---------------------------------------------------------------------------------------------
-	// job 6
+	// the out-of-field camera and the scene tag
 	[Fact]
 	public void OutOfFieldCameraFollowsItsCharacterAtItsOffsets() {
 		GameObject character = new GameObject("Character");
@@ -245,7 +245,7 @@ public class TerrainTests {
 	}
 
 	//---------------------------------------------------------------------------------------------
-	// the rules the jobs rest on
+	// the rules the levels rest on
 	[Fact]
 	public void ValidateVariablesClampsValuesOutOfRange() {
 		LevelHandler level = NewLevelHandler();
