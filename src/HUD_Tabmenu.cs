@@ -308,9 +308,9 @@ public class HUD_Tabmenu : MonoBehaviour {
 				
 				// Search to tweener that have to call the callback functions
 				if(UIButtonTweens[tweenIndex].includeChildren) {
-					tempTween = UIButtonTweens[tweenIndex].tweenTarget.GetComponentsInChildren<UITweener>() as UITweener[];
+					tempTween = UIButtonTweens[tweenIndex].tweenTarget.GetComponentsInChildren<UITweener>();
 				} else {
-					tempTween = UIButtonTweens[tweenIndex].tweenTarget.GetComponents<UITweener>() as UITweener[];
+					tempTween = UIButtonTweens[tweenIndex].tweenTarget.GetComponents<UITweener>();
 				}
 				
 				foreach(UITweener toAdd in tempTween) {

@@ -48,7 +48,7 @@ public class Languagemenu : MonoBehaviour {
 		items = new GameObject[languageList.Length];
 		
 		for(int n = 0; n < languageList.Length; n++) {
-			GameObject item = (GameObject)Global.InstantiateObject(itemPrefab, gridRoot.gameObject, string.Empty + n + " " + languageList[n].ToString() + " (Button)");
+			GameObject item = Global.InstantiateObject(itemPrefab, gridRoot.gameObject, string.Empty + n + " " + languageList[n].ToString() + " (Button)");
 			
 			LanguageButton languageButton = item.GetComponent<LanguageButton>();
 			languageButton.language 		= languageList[n];

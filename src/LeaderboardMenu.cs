@@ -61,7 +61,7 @@ public class LeaderboardMenu : MonoBehaviour {
 				for(int n = 0; n < itemCount; n++) {
 					
 					string name				= "LeaderboardItem #" + (n + 1).ToString("00");
-					GameObject leaderboardItemObject = (GameObject)Global.InstantiateObject(itemPrefab, uiGrid.gameObject, name);
+					GameObject leaderboardItemObject = Global.InstantiateObject(itemPrefab, uiGrid.gameObject, name);
 					LadderboardItem item = leaderboardItemObject.GetComponent<LadderboardItem>();
 					
 					
