@@ -31,11 +31,11 @@ public class LevelselectionItem : MonoBehaviour {
 				continue;
 			}
 			
-			LevelselectionSouvenir file = souvenirs[souvenirIndex].GetComponent<LevelselectionSouvenir>();
+			LevelselectionSouvenir souvenir = souvenirs[souvenirIndex].GetComponent<LevelselectionSouvenir>();
 			bool collectedState = storyState.scenarioStates[scenarioIndex].hasSouvenir[souvenirIndex];
 			
-			if(file != null) {
-				file.SetCollectedState(collectedState);
+			if(souvenir != null) {
+				souvenir.SetCollectedState(collectedState);
 			}
 		}
 		

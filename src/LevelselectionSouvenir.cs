@@ -19,11 +19,11 @@ public class LevelselectionSouvenir : MonoBehaviour {
 		this.isCollected = isCollected;
 		
 		if(this.isCollected) {
-			// Enable collected file, disable uncollected file
+			// Enable collected object, disable uncollected object
 			collectedObject.SetActiveRecursively(true);
 			uncollectedObject.SetActiveRecursively(false);
 		} else {
-			// Enable uncollected file, disable collected file
+			// Enable uncollected object, disable collected object
 			collectedObject.SetActiveRecursively(false);
 			uncollectedObject.SetActiveRecursively(true);
 		}

@@ -113,7 +113,7 @@ public class LvlObjSort : MonoBehaviour {
 		);
 
 		//merge triangles to submeshes
-		int triCount1 = triangleArray.Length;
+		int triangleCount = triangleArray.Length;
 		
 		List<int> mergedIndices =new List<int>(); 
 		
@@ -121,15 +121,15 @@ public class LvlObjSort : MonoBehaviour {
 
 		List<Material> mergedMaterials = new List<Material>();
 
-		Mesh mesh2 = new Mesh();
+		Mesh sortedMesh = new Mesh();
 
-		mesh2.vertices = vertices;
-		mesh2.uv = uvs;
-		mesh2.normals = normals;
+		sortedMesh.vertices = vertices;
+		sortedMesh.uv = uvs;
+		sortedMesh.normals = normals;
 
 		int lastSub = -1;
 		int firstIndex = -1;
-		for (int i = 0; i < triCount1; i++) {
+		for (int i = 0; i < triangleCount; i++) {
 			Debug.Log("Tri " + triangleArray[i].depth + " " + triangleArray[i].order + " " + triangleArray[i].subIndex);
 			if (triangleArray[i].subIndex != lastSub)
 			{
@@ -159,15 +159,15 @@ public class LvlObjSort : MonoBehaviour {
 		}
 		
 		
-		mesh2.subMeshCount = mergedTriangles.Count;
+		sortedMesh.subMeshCount = mergedTriangles.Count;
 		int n = 0;
 		foreach (int[] tris in mergedTriangles) {
-			mesh2.SetTriangles(tris,n++);			
+			sortedMesh.SetTriangles(tris,n++);			
 		}
 		meshRenderer.materials = mergedMaterials.ToArray();
 
-		mesh2.RecalculateBounds();
-		mesh2.name = "resorted";
-		meshFilter.sharedMesh = mesh2;
+		sortedMesh.RecalculateBounds();
+		sortedMesh.name = "resorted";
+		meshFilter.sharedMesh = sortedMesh;
 	}	
 }

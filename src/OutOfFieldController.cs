@@ -62,10 +62,10 @@ public class OutOfFieldController : MonoBehaviour {
 		}
 		else
 		{			
-			float satzmeter = ( character.transform.position.y - GetTopScreenHeightPos().y ) * 1.09361329f;
-			int roundedSatzmeter = Mathf.RoundToInt(satzmeter);
+			float yards = ( character.transform.position.y - GetTopScreenHeightPos().y ) * 1.09361329f;
+			int roundedYards = Mathf.RoundToInt(yards);
 			
-			return "" + roundedSatzmeter + "yd";
+			return "" + roundedYards + "yd";
 		}
 	}
 	

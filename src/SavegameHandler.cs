@@ -192,8 +192,8 @@ public class SavegameHandler : MonoBehaviour
 
 	private void SetAchievmentsFromSavegame(Savegame savegame)
 	{
-		int i = achievmentState.achievments.Length;
-		for (int j = 0; j < i; j++)
+		int achievmentAmount = achievmentState.achievments.Length;
+		for (int j = 0; j < achievmentAmount; j++)
 			achievmentState.achievments[j] = savegame.achievmentStates[j];
 	}
 
@@ -223,11 +223,11 @@ public class SavegameHandler : MonoBehaviour
 		
 		for (int i = 0; i < achievmentAmount; i++)
 		{
-			string prefix2 = prefix + savegame.achievmentStates[i].kind.ToString();
+			string kindPrefix = prefix + savegame.achievmentStates[i].kind.ToString();
 			
-			SetSaveVariable(prefix2 + "done", savegame.achievmentStates[i].done);
-			SavedGameFile.SetInt(prefix2 + "collectCount", savegame.achievmentStates[i].collectCount);
-			SetSaveVariable(prefix2 + "date", savegame.achievmentStates[i].date);
+			SetSaveVariable(kindPrefix + "done", savegame.achievmentStates[i].done);
+			SavedGameFile.SetInt(kindPrefix + "collectCount", savegame.achievmentStates[i].collectCount);
+			SetSaveVariable(kindPrefix + "date", savegame.achievmentStates[i].date);
 		}
 	}
 	
